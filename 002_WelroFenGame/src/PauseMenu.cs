@@ -30,11 +30,11 @@ public partial class PauseMenu : CanvasLayer
 
         // Stop keeps mouse clicks from reaching controls under the dimmed backdrop.
         var dim = new ColorRect { Color = new Color(0, 0, 0, 0.6f), MouseFilter = Control.MouseFilterEnum.Stop };
-        dim.SetAnchorsPreset(LayoutPreset.FullRect);
+        dim.SetAnchorsPreset(Control.LayoutPreset.FullRect);
         AddChild(dim);
 
         var margin = new MarginContainer();
-        margin.SetAnchorsPreset(LayoutPreset.FullRect);
+        margin.SetAnchorsPreset(Control.LayoutPreset.FullRect);
         foreach (var side in new[] { "left", "top", "right", "bottom" })
             margin.AddThemeConstantOverride("margin_" + side, 48);
         AddChild(margin);
