@@ -1,4 +1,4 @@
-// Stand-in for the Godot 4.4 engine's canvas nodes and values, written from what 002_WelroFenGame/src calls:
+// Stand-in for the Godot 4.4 engine's canvas nodes and values, written from what WelroFenGame/src calls:
 // properties keep what is set; nothing draws or lays out.
 using System;
 

@@ -1,5 +1,5 @@
 // Stand-in for the Godot 4.4 engine: its node tree, scene tree and input, written from what
-// 002_WelroFenGame/src calls. No registry here serves Godot with C#, and GodotSharp's own nodes end the
+// WelroFenGame/src calls. No registry here serves Godot with C#, and GodotSharp's own nodes end the
 // process without the native engine, so the example and the tests run the game's scripts on this.
 using System.Collections.Generic;
 
